@@ -123,12 +123,12 @@ namespace WFrmAppIOC
             NpgsqlTransaction dbTran = conn.BeginTransaction();
 
             // need to use parameters to prevent injection attacks
-            strCmd = "Update_MinUser(:Arg1, :Arg2, :Arg3, :Arg4, :Arg5)";
+            strCmd = "select Update_MinUser(:Arg1, :Arg2, :Arg3, :Arg4, :Arg5)";
 
             NpgsqlCommand cmd = new NpgsqlCommand(strCmd, conn, dbTran);
             // Parameters are added in the order Arg1 to Arg5, matching the placeholders in the
             // call text.
-            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.CommandType = CommandType.Text;
 
             try
             {
@@ -200,11 +200,11 @@ namespace WFrmAppIOC
             NpgsqlTransaction dbTran = conn.BeginTransaction();
 
             // need to use parameters to prevent injection attacks
-            strCmd = "Create_MinUser(:Arg1, :Arg2, :Arg3, :Arg4)";
+            strCmd = "select Create_MinUser(:Arg1, :Arg2, :Arg3, :Arg4)";
 
             NpgsqlCommand cmd = new NpgsqlCommand(strCmd, conn, dbTran);
             // Parameters follow as Arg1 to Arg4: id, user name, password, ModUser.
-            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.CommandType = CommandType.Text;
 
             cmd.Parameters.Add(new NpgsqlParameter("Arg1",
                DbType.Guid));
