@@ -22,7 +22,7 @@ namespace WFrmAppIOC
             }
             catch (Exception err)
             {
-                MessageBox.Show("Error from {0}" + err.Message, "test");
+                MessageBox.Show(string.Format("Error from {0}", err.Message), "test");
             }
 
             string password;
@@ -32,7 +32,7 @@ namespace WFrmAppIOC
             }
             catch (Exception err)
             {
-                MessageBox.Show("Error from {0} getting password" + err.Message, "test");
+                MessageBox.Show(string.Format("Error from {0} getting password", err.Message), "test");
             }
 
             // These calls sit outside any try, so a failure here leaves the Load handler with the

@@ -137,7 +137,7 @@ namespace WFrmAppIOC
                 cmd.Parameters[0].Value = ud.UserId;
 
                 cmd.Parameters.Add(new NpgsqlParameter("Arg2",
-               DbType.Int16));
+               DbType.Int32));
                 cmd.Parameters[1].Value = ud.UserConcur;
 
                 cmd.Parameters.Add(new NpgsqlParameter("Arg3",
@@ -172,10 +172,17 @@ namespace WFrmAppIOC
             }
             finally
             {
-                // Reached after a rollback too; the flag keeps Commit from running then.
-                if (fErr == false)
-                    dbTran.Commit();
-                conn.Close();
+                // Reached after a rollback too; the flag keeps Commit from running then. The
+                // connection is closed even when Commit throws.
+                try
+                {
+                    if (fErr == false)
+                        dbTran.Commit();
+                }
+                finally
+                {
+                    conn.Close();
+                }
             }
 
             // The scalar must be a boxed int; any other type, or null, makes this cast throw.
@@ -238,9 +245,15 @@ namespace WFrmAppIOC
             }
             finally
             {
-                if (fErr == false)
-                    dbTran.Commit();
-                conn.Close();
+                try
+                {
+                    if (fErr == false)
+                        dbTran.Commit();
+                }
+                finally
+                {
+                    conn.Close();
+                }
             }
 
             ret = (int)objret;
