@@ -6,13 +6,11 @@ namespace WFrmAppIOC
     {
         public static void WriteError(string location, string Message)
         {
-            string strWrite;
             // Relative path, so the log lands in the current working directory. AppendText creates
             // the file if absent.
             FileInfo logFile = new FileInfo("DBErrorLog.txt");
             StreamWriter logWriter = logFile.AppendText();
-            strWrite = string.Format("Error from {0}, Message = {1}", location, Message);
-            logWriter.WriteLine(strWrite);
+            logWriter.WriteLine(string.Format("Error from {0}, Message = {1}", location, Message));
 
             logWriter.Close();
         }

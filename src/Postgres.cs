@@ -32,8 +32,7 @@ namespace WFrmAppIOC
  "Password={1};" +
  "Database={2};";
 
-            string ret = string.Format(strConn, SAUserName, SAPassword, DBName, Server);
-            return ret;
+            return string.Format(strConn, SAUserName, SAPassword, DBName, Server);
         }
 
         public override void CheckDBConnectionInfo()
@@ -66,8 +65,7 @@ namespace WFrmAppIOC
         public override string GetUserPassword(string userName)
         {
             string strCon, strCmd;
-            bool fret;
-            string Password = "";
+            string password = "";
 
             strCon = GetConnectionString();
 
@@ -88,15 +86,13 @@ namespace WFrmAppIOC
             {
                 // Execute the command and obtain a data reader 
                 NpgsqlDataReader dataReader = cmd.ExecuteReader();
-                int count = dataReader.FieldCount;
                 // Only the first matching row is read; with no match the empty string is returned.
                 // Column 1 is User_Password and must not be NULL for the string cast.
                 if (dataReader.HasRows)
                 {
                     // get the first row of data
-                    fret = dataReader.Read();
-                    string ret = (string)dataReader.GetValue(1);
-                    Password = ret;
+                    dataReader.Read();
+                    password = (string)dataReader.GetValue(1);
                 }
             }
             finally
@@ -104,13 +100,12 @@ namespace WFrmAppIOC
                 conn.Close();
             }
 
-            return Password;
+            return password;
         }
 
         public override int UpdateUser(UserData ud)
         {
             string strCon, strCmd;
-            int ret = -1;
             bool fErr = false;
 
 
@@ -186,14 +181,12 @@ namespace WFrmAppIOC
             }
 
             // The scalar must be a boxed int; any other type, or null, makes this cast throw.
-            ret = (int)objret;
-            return ret;
+            return (int)objret;
         }
 
         public override int AddUser(string userName, string Password, string ModUser)
         {
             string strCon, strCmd;
-            int ret = -1;
             bool fErr = false;
             // A fresh id on every call. It is not returned; the caller only gets the procedure's
             // int result.
@@ -256,8 +249,7 @@ namespace WFrmAppIOC
                 }
             }
 
-            ret = (int)objret;
-            return ret;
+            return (int)objret;
         }
 
         public override UserData GetUser(string userName)
@@ -265,7 +257,6 @@ namespace WFrmAppIOC
             UserData ud;
             string strCon;
             strCon = GetConnectionString();
-            bool fret;
 
             NpgsqlConnection conn = new NpgsqlConnection(strCon);
             conn.Open();
@@ -282,35 +273,27 @@ namespace WFrmAppIOC
 
             try
             {
-                Guid theGuid = new Guid();
-
                 // Created before the read, so a missing user yields a UserData with null strings,
                 // Guid.Empty and 0 instead of null.
                 ud = new UserData();
 
                 // Execute the command and obtain a data reader 
                 NpgsqlDataReader dataReader = cmd.ExecuteReader();
-                int count = dataReader.FieldCount;
                 if (dataReader.HasRows)
                 {
                     // get the first row of data
-                    fret = dataReader.Read();
+                    dataReader.Read();
                     // Column indexes follow the select list; a NULL in any column fails its cast.
-                    string aretstr = (string)dataReader.GetValue(0);
-                    ud.ModUser = aretstr;
+                    ud.ModUser = (string)dataReader.GetValue(0);
 
-                    theGuid = (Guid)dataReader.GetValue(1);
-                    ud.UserId = theGuid;
+                    ud.UserId = (Guid)dataReader.GetValue(1);
 
                     // User_Currency must come back as a 32-bit integer for this cast.
-                    int aretint = (int)dataReader.GetValue(2);
-                    ud.UserConcur = aretint;
+                    ud.UserConcur = (int)dataReader.GetValue(2);
 
-                    aretstr = (string)dataReader.GetValue(3);
-                    ud.UserName = (string)aretstr;
+                    ud.UserName = (string)dataReader.GetValue(3);
 
-                    aretstr = (string)dataReader.GetValue(4);
-                    ud.UserPassword = (string)aretstr;
+                    ud.UserPassword = (string)dataReader.GetValue(4);
                 }
             }
             catch (NpgsqlException err)
