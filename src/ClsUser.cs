@@ -82,7 +82,7 @@ namespace WFrmAppIOC
             return ret;
         }
 
-        public int AddUser(string userName, string Password, string ModUSer)
+        public int AddUser(string userName, string Password, string ModUser)
         {
             try
             {
@@ -97,7 +97,7 @@ namespace WFrmAppIOC
             int ret = -1;
             try
             {
-                ret = idb.AddUser(userName, Password, ModUSer);
+                ret = idb.AddUser(userName, Password, ModUser);
             }
             catch (Exception err)
             {
