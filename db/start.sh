@@ -14,6 +14,8 @@ if ! $bin/pg_isready -q -h localhost -p 5432; then
         install -d -o postgres -m 700 $data
         su postgres -c "$bin/initdb -A trust -U postgres -D $data" >/dev/null
     fi
+    # Nothing answers on 5432, so lock files left by a killed server are stale.
+    rm -f $data/postmaster.pid /tmp/.s.PGSQL.5432.lock
     su postgres -c "$bin/pg_ctl -D $data -l $data/server.log -o '-p 5432 -k /tmp' -w start" >/dev/null
 fi
 psql="psql -h localhost -p 5432 -U postgres -v ON_ERROR_STOP=1 -qtA"
